@@ -101,8 +101,8 @@ namespace Shell.NET.Tee {
 				// write to all tee'd outputs.
 				foreach (TextWriter os in outputs) {
 					// flushing after every character keeps each file as current as the console
-					// output, at the cost of one flush per character.
-					os.Write((char)ch); os.Flush();
+					// output; not after the first half of a surrogate pair, which can't be encoded alone.
+					os.Write((char)ch); if (!char.IsHighSurrogate((char)ch)) os.Flush();
 				}
 			}
 		}
